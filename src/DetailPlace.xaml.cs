@@ -1,0 +1,222 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+using Xamarin.Forms;
+using Xamarin.Forms.Maps;
+
+namespace Myapp
+{
+    public partial class DetailPlace : ContentPage
+    {
+        Label storeLabel;
+        int wItem;
+        int hItem;
+        int orderMode;
+        int totalMode;
+
+        Store myItem;
+        Store parentItem;
+        bool isSound;
+        bool isText;
+        bool isPlay;
+        bool isDraw;
+        bool isArti;
+
+        List<Store> myStore;
+        List<Place> myPlace;
+
+        string mTitle;
+        string mButton;
+        string mBookmark;
+
+        Map storeMap;
+        Slider storeSlider;
+
+        IEnumerable<Store> dummy;
+        IEnumerable<Place> dummyPlace;
+
+        public DetailPlace()
+        {
+            InitializeComponent();
+            // Toolbar
+            Title = "Wisata Terdekat";
+            storeLabel = new Label
+            {
+                YAlign = TextAlignment.Center,
+                XAlign = TextAlignment.Start,
+                TextColor = Color.White,
+                Font = Device.OnPlatform(Font.SystemFontOfSize(App.FSmall, FontAttributes.Bold), Font.SystemFontOfSize(App.FSmall, FontAttributes.Bold), Font.SystemFontOfSize(App.FMedium, FontAttributes.Bold)),
+                Text = string.Empty,
+            };
+            // Vertical padding is 5 on iOS and WinPhone and 0 on Android.
+            Layout1.Padding = new Thickness(5, Device.OnPlatform(5, 0, 5), 5, Device.OnPlatform(5, 0, 5));
+            Layout1.Children.Add(storeLabel);
+            storeMap = new Map
+            {
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                VerticalOptions = LayoutOptions.FillAndExpand,
+                BackgroundColor = Color.Transparent,
+                IsShowingUser = true,
+            };
+            Layout1.Children.Add(storeMap);
+            // The arguments are minimum 12, maximum 16 and starting zoom 14.
+            storeSlider = new Slider(12, 16, 14);
+            storeSlider.ValueChanged += (sender, e) => {
+                double zoomLevel = e.NewValue;
+                // Converts the slider zoom level to a span in degrees: zoom 14 gives 360 / 16384 ≈
+                // 0.022°, and the 12–16 range gives about 0.088° down to 0.0055°.
+                double latlongdegrees = 360 / (Math.Pow(2, zoomLevel));
+                // Keeps the current centre and changes only the span, so zooming does not move
+                // away from what the user panned to.
+                storeMap.MoveToRegion(new MapSpan(storeMap.VisibleRegion.Center, latlongdegrees, latlongdegrees));
+            };
+            Layout1.Children.Add(storeSlider);
+            totalMode = 5;
+            orderMode = 1;
+            isSound = false;
+            isText = false;
+            isArti = false;
+            isPlay = false;
+            isDraw = true;
+
+            // Buyers skip both the ad and the counter.
+            if (Helpers.Settings.BuyApp.Contains("Buy"))
+            {
+            }
+            else 
+            {
+                // The ad shows only when the counter is a multiple of 8. The counter is then
+                // incremented, so non-buyers see it on one page opening in eight.
+                if (Helpers.Settings.ShowAds % 8 == 0)
+                    DependencyService.Get<IMyadmobinter>().Show();
+                Helpers.Settings.ShowAds = Helpers.Settings.ShowAds + 1;
+            }
+        }
+
+        protected override void OnBindingContextChanged()
+        {
+            // BindingContext must be a Store, because GetStore reads parentItem.itemid.
+            parentItem = (Store)BindingContext;
+            wItem = App.WebviewW;
+            hItem = App.WebviewH;
+            GetStore();
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            Helpers.Settings.ShowMe = true;
+        }
+
+        protected override void OnDisappearing()
+        {
+            // ShowMe is set true on every appearing. Navigation that clears it first, like a photo
+            // tile tap, skips this call.
+            if (Helpers.Settings.ShowMe)
+                DependencyService.Get<IMyadmobinter>().ShowMe();
+            base.OnDisappearing();
+        }
+
+        void ReadItem()
+        {
+            DisplayItem(myItem);
+            isDraw = false;
+        }
+
+        void DisplayItem(Store item)
+        {
+            storeLabel.Text = item.store;
+            var area = new Position(item.latitude, item.longitude);
+            storeMap.MoveToRegion(MapSpan.FromCenterAndRadius(area, Distance.FromMiles(1)));
+            var pin = new Pin
+            {
+                Type = PinType.Place,
+                Position = area,
+                Label = item.store
+            };
+            storeMap.Pins.Add(pin);
+            // There are four independent queries. Their pins are added in whatever order the
+            // responses arrive.
+            GetPlace("placeq1.php", item.latitude.ToString(), item.longitude.ToString());
+            GetPlace("placeq2.php", item.latitude.ToString(), item.longitude.ToString());
+            GetPlace("placeq3.php", item.latitude.ToString(), item.longitude.ToString());
+            GetPlace("placeq4.php", item.latitude.ToString(), item.longitude.ToString());
+        }
+
+        void DisplayImage(string imageuri)
+        {
+        }
+
+        void DisplayOther(List<Place> list)
+        {
+            foreach (Place item in list)
+            {
+                var area = new Position(item.latitude, item.longitude);
+                var pin = new Pin
+                {
+                    Type = PinType.Place,
+                    Position = area,
+                    Label = item.store
+                };
+                storeMap.Pins.Add(pin);
+            }
+        }
+
+        async void GetStore()
+        {
+            var storeWebservice = new StoreWebservice();
+            Indi2.IsRunning = true;
+            Indi2.IsVisible = true;
+            var getStore = await storeWebservice.GetStoreJsonAsync("storeq3.php?keyon=" + parentItem.itemid);
+            // UI controls and map pins are only updated on the main thread.
+            Device.BeginInvokeOnMainThread(() =>
+            {
+                try
+                {
+                    dummy = getStore;
+                    myStore = dummy.ToList();
+                    // Find returns null when no item matches. DisplayItem then throws, the catch
+                    // swallows it, and the map stays unchanged.
+                    myItem = myStore.Find(x => x.itemid == parentItem.itemid);
+                    ReadItem();
+                }
+                catch (Exception)
+                { 
+                }
+                // This is outside the try, so the indicator is hidden even when loading fails.
+                Indi2.IsRunning = false;
+                Indi2.IsVisible = false;
+            });
+        }
+
+        async void GetPlace(string url, string lati, string longi)
+        {
+            var placeWebservice = new PlaceWebservice();
+            Indi2.IsRunning = true;
+            Indi2.IsVisible = true;
+            // Each query asks for at most 5 places around the given coordinates.
+            var getPlace = await placeWebservice.GetPlaceJsonAsync(url + "?limit=5&lati=" + lati + "&longi=" + longi);
+            Device.BeginInvokeOnMainThread(() =>
+            {
+                try
+                {
+                    dummyPlace = getPlace;
+                    DisplayOther(dummyPlace.ToList());
+                }
+                catch (Exception)
+                {
+                }
+                Indi2.IsRunning = false;
+                Indi2.IsVisible = false;
+            });
+        }
+
+		// Persen -> Ukuran Real
+		int PMultiChange(int source)
+		{
+			// The cast truncates toward zero; with PMulti 1.5, 7 becomes 10.
+			return (int)(source * App.PMulti);
+		}
+    }
+}

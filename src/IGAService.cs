@@ -1,0 +1,12 @@
+namespace Myapp
+{
+	/// <summary>
+	/// Analytics hooks for page views, events and exceptions, resolved per platform.
+	/// </summary>
+	public interface IGAService
+	{
+		void Track_App_Page(string PageNameToTrack);
+		void Track_App_Event(string GAEventCategory, string EventToTrack);
+		void Track_App_Exception(string ExceptionMessageToTrack, bool isFatalException);
+	}
+}

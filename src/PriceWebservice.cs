@@ -1,0 +1,52 @@
+using Myapp.Helpers;
+using Newtonsoft.Json;
+using System;
+using System.Net.Http;
+using System.Threading.Tasks;
+
+namespace Myapp
+{
+        public class PriceWebservice
+        {
+                public PriceWebservice()
+                {
+
+                }
+
+                public async Task<Store[]> GetStoreJsonAsync(int parent)
+                {
+                        var uri = "storeq3.php?gadgetid=" + parent;
+
+
+                        var client = new HttpClient();
+                        client.BaseAddress = new Uri("http://api.example/parse/hhotel/");
+
+                        try
+                        {
+                                HttpResponseMessage response = await client.GetAsync(uri);
+
+                                string content = response.Content.ReadAsStringAsync().Result;
+
+                                var json = content;
+
+                                var setting = new JsonSerializerSettings();
+                                setting.NullValueHandling = NullValueHandling.Ignore;
+
+                                var deserializedKego = JsonConvert.DeserializeObject<StoreObject>(json, setting);
+                                return deserializedKego.value.items;
+
+                        }
+                        catch (NullReferenceException)
+                        {
+                        }
+                        catch (Exception)
+                        {
+                        }
+
+                        return new Store[0];
+                }
+        }
+
+
+
+}
