@@ -1,5 +1,5 @@
 using Myapp.Helpers;
-using SQLite.Net;
+using SQLite;
 using System;
 using System.Collections.Generic;
 using System.Linq;

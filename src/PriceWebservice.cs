@@ -15,8 +15,15 @@ namespace Myapp
 
                 public async Task<Store[]> GetStoreJsonAsync(int parent)
                 {
-                        var uri = "storeq3.php?gadgetid=" + parent;
+                        return await GetStoreJsonAsync("storeq3.php?gadgetid=" + parent);
+                }
 
+                /// <summary>
+                /// Fetches uri relative to the hotel API and returns value.items; a reply it
+                /// can't read gives an empty array.
+                /// </summary>
+                public async Task<Store[]> GetStoreJsonAsync(string uri)
+                {
 
                         var client = new HttpClient();
                         client.BaseAddress = new Uri("http://api.example/parse/hhotel/");
@@ -47,6 +54,10 @@ namespace Myapp
                 }
         }
 
-
-
+        /// <summary>
+        /// The hotel pages' name for the same service.
+        /// </summary>
+        public class StoreWebservice : PriceWebservice
+        {
+        }
 }

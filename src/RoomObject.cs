@@ -1,7 +1,7 @@
 using System.Net.Http;
 using HtmlAgilityPack;
 using Newtonsoft.Json;
-using SQLite.Net;
+using SQLite;
 
 namespace Myapp
 {

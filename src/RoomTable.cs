@@ -3,7 +3,7 @@ using HtmlAgilityPack;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using System.Linq;
-using SQLite.Net;
+using SQLite;
 using Xamarin.Forms;
 
 namespace Myapp

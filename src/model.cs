@@ -1,5 +1,5 @@
 using System;
-using SQLite.Net.Attributes;
+using SQLite;
 using System.Globalization;
 namespace Myapp
 {
@@ -254,4 +254,65 @@ namespace Myapp
 			return dtDateTime;
 		}
     }
+	/// <summary>
+	/// A hotel room, from the web service or the offline room table.
+	/// </summary>
+	public class Room
+	{
+		public Room() { }
+		[PrimaryKey, AutoIncrement]
+		public int itemid { get; set; }
+		public string store { get; set; }
+		public string image { get; set; }
+		public string description { get; set; }
+		public string link { get; set; }
+		public float pricenew { get; set; }
+		public int stamp { get; set; }
+		public string custom2
+		{
+			get
+			{
+				try { return "Rate: " + String.Format(new CultureInfo("id-ID"), "{0:C}", (Int32)(pricenew * Myconstants.dollar)); }
+				catch (Exception) { return String.Empty; }
+			}
+		}
+	}
+	/// <summary>
+	/// A room photo, from the web service or the offline photo table; GetItemsKeyon also fills
+	/// description, location and image1 to image11 with a hotel's texts.
+	/// </summary>
+	public class Photo
+	{
+		public Photo() { }
+		[PrimaryKey, AutoIncrement]
+		public int itemid { get; set; }
+		public string store { get; set; }
+		public string image { get; set; }
+		public string description { get; set; }
+		public string location { get; set; }
+		public string link { get; set; }
+		public float pricenew { get; set; }
+		public string image1 { get; set; }
+		public string image2 { get; set; }
+		public string image3 { get; set; }
+		public string image4 { get; set; }
+		public string image5 { get; set; }
+		public string image6 { get; set; }
+		public string image7 { get; set; }
+		public string image8 { get; set; }
+		public string image9 { get; set; }
+		public string image10 { get; set; }
+		public string image11 { get; set; }
+		public int stamp { get; set; }
+	}
+	/// <summary>
+	/// A tourist place near a hotel, pinned on its map.
+	/// </summary>
+	public class Place
+	{
+		public Place() { }
+		public string store { get; set; }
+		public double latitude { get; set; }
+		public double longitude { get; set; }
+	}
 }

@@ -3,7 +3,7 @@ using System.Linq;
 using Xamarin.Forms;
 using Newtonsoft.Json;
 using HtmlAgilityPack;
-using SQLite.Net;
+using SQLite;
 
 namespace Myapp
 {
@@ -210,6 +210,20 @@ namespace Myapp
 		{
 		}
 		public Place[] items {
+			get;
+			set;
+		}
+	}
+	public class PlaceObject 
+	{
+		public PlaceObject ()
+		{
+		}
+		public int count {
+			get;
+			set;
+		}
+		public PlaceItems value {
 			get;
 			set;
 		}

@@ -1,0 +1,26 @@
+using Xamarin.Forms;
+
+namespace Myapp
+{
+	public class App : Application
+	{
+		// Font sizes, smallest to largest.
+		public static int FPico = 10;
+		public static int FNano = 12;
+		public static int FMicro = 14;
+		public static int FSmall = 16;
+		public static int FMedium = 18;
+		public static int FLarge = 22;
+		public static int FSuper = 28;
+		/// <summary>
+		/// Screen density: layout sizes are multiplied by it.
+		/// </summary>
+		public static double PMulti = 1;
+		// Image and web view sizes: full and half width, then heights.
+		public static int WebviewW = 360;
+		public static int WebviewW1 = 180;
+		public static int WebviewH = 240;
+		public static int WebviewH1 = 300;
+		public static int WebviewH3 = 120;
+	}
+}

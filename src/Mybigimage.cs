@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace Myapp
+{
+        public class Mybigimage : Image
+        {
+                public Mybigimage()
+                {
+                }
+        }
+}
