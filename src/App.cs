@@ -22,5 +22,14 @@ namespace Myapp
 		public static int WebviewH = 240;
 		public static int WebviewH1 = 300;
 		public static int WebviewH3 = 120;
+
+		public App()
+		{
+			var tabs = new TabbedPage();
+			tabs.Children.Add(new NavigationPage(new ListGadget5()) { Title = "Kota" });
+			tabs.Children.Add(new NavigationPage(new ListGadget6()) { Title = "Wisata" });
+			tabs.Children.Add(new NavigationPage(new Mysearch()) { Title = "Pencarian" });
+			MainPage = tabs;
+		}
 	}
 }
