@@ -83,7 +83,7 @@ namespace Host
                 case "storeq12.php":
                 case "storeq13.php":
                 case "storeq14.php":
-                    return Nearest("stores", file[6] - '1', query);
+                    return Nearest("stores", file[7] - '1', query);
                 case "placeq1.php":
                 case "placeq2.php":
                 case "placeq3.php":
