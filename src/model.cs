@@ -218,7 +218,7 @@ namespace Myapp
 				// menit yg lalu" and 7200 gives "2 jam yg lalu". A stamp in the future or equal to
 				// now gives "not yet". Anything past 31104000 seconds (360 days), including a
 				// stamp of 0, keeps "1 tahun yg lalu".
-				int last = (Int32)DateTime.Now.Subtract(new DateTime(1970, 1, 1)).TotalSeconds, uptime = last-stamp;
+				int last = (Int32)DateTime.UtcNow.Subtract(new DateTime(1970, 1, 1)).TotalSeconds, uptime = last-stamp;
 				if(uptime <= 0) dif = "not yet";
 				else
 				if(uptime <= 60) dif = uptime + " detik yg lalu";

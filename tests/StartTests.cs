@@ -77,7 +77,7 @@ namespace Myapp.Tests
             finally
             {
                 api.StopAsync().Wait();
-                HttpClient.DefaultProxy = new WebProxy(phone.Api.Url);
+                HttpClient.DefaultProxy = new WebProxy(phone.Api.Url) { BypassProxyOnLocal = true };
             }
         }
     }

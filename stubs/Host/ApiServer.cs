@@ -31,7 +31,8 @@ namespace Host
         public string Url { get; private set; }
 
         /// <summary>
-        /// Starts listening and points every HttpClient of this process at the server.
+        /// Starts listening and points every HttpClient of this process at the server, but for
+        /// requests to this machine.
         /// </summary>
         public async Task StartAsync()
         {
@@ -42,7 +43,7 @@ namespace Host
             web.Run(Answer);
             await web.StartAsync();
             Url = web.Urls.First();
-            HttpClient.DefaultProxy = new WebProxy(Url);
+            HttpClient.DefaultProxy = new WebProxy(Url) { BypassProxyOnLocal = true };
         }
 
         async Task Answer(HttpContext context)
