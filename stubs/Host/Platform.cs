@@ -101,10 +101,13 @@ namespace Host
         {
             var deadline = DateTime.UtcNow.AddMilliseconds(timeoutMs);
             long seen = -1;
+            int quiet = 0;
             while (DateTime.UtcNow < deadline)
             {
                 long now = Interlocked.Read(ref posted);
-                if (Volatile.Read(ref pending) == 0 && Volatile.Read(ref operations) == 0 && now == seen)
+                bool idle = Volatile.Read(ref pending) == 0 && Volatile.Read(ref operations) == 0 && now == seen;
+                quiet = idle ? quiet + 1 : 0;
+                if (quiet == 3)
                     return;
                 seen = now;
                 Thread.Sleep(100);
