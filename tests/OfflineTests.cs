@@ -97,7 +97,7 @@ namespace Myapp.Tests
         }
 
         /// <summary>
-        /// Serves body at http://127.0.0.1:PORT/name until the returned task's download is done.
+        /// Serves body at http://127.0.0.1:PORT/name until the listener is closed.
         /// </summary>
         static string Serve(string name, byte[] body, out HttpListener listener)
         {
