@@ -1,6 +1,4 @@
 using System.IO;
-using System.Net;
-using System.Net.Http;
 using Host;
 using Xunit;
 
@@ -77,7 +75,7 @@ namespace Myapp.Tests
             finally
             {
                 api.StopAsync().Wait();
-                HttpClient.DefaultProxy = new WebProxy(phone.Api.Url) { BypassProxyOnLocal = true };
+                phone.Api.UseAsProxy();
             }
         }
     }

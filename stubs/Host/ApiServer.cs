@@ -31,8 +31,7 @@ namespace Host
         public string Url { get; private set; }
 
         /// <summary>
-        /// Starts listening and points every HttpClient of this process at the server, but for
-        /// requests to this machine.
+        /// Starts listening and points every HttpClient of this process at the server.
         /// </summary>
         public async Task StartAsync()
         {
@@ -43,6 +42,14 @@ namespace Host
             web.Run(Answer);
             await web.StartAsync();
             Url = web.Urls.First();
+            UseAsProxy();
+        }
+
+        /// <summary>
+        /// Sends every request of this process through the server, but for those to this machine.
+        /// </summary>
+        public void UseAsProxy()
+        {
             HttpClient.DefaultProxy = new WebProxy(Url) { BypassProxyOnLocal = true };
         }
 
