@@ -14,20 +14,20 @@ namespace Myapp
             baseurl = "http://api.example/parse/hhotel/";
         }
         /// <summary>
-        /// Fetches url relative to baseurl and returns value.items from the JSON. Any parse
-        /// failure, or a null objResult or value, yields an empty array instead of an exception;
-        /// network errors from GetAsync are not caught.
+        /// Fetches url relative to baseurl and returns value.items from the JSON. A failed
+        /// request, any parse failure, or a null objResult or value, yields an empty array
+        /// instead of an exception.
         /// </summary>
         public async Task<Brand[]> GetBrandJsonAsync(string url)
         {
 
             var httpClient = new HttpClient();
             httpClient.BaseAddress = new Uri(baseurl);
-            var responseMessage = await httpClient.GetAsync(url);
-            string jsonSource = responseMessage.Content.ReadAsStringAsync().Result;
-            
+
             try
             {
+                var responseMessage = await httpClient.GetAsync(url);
+                string jsonSource = responseMessage.Content.ReadAsStringAsync().Result;
                 var objResult = JsonConvert.DeserializeObject<BrandObject>(jsonSource);
                 return objResult.value.items;
 

@@ -112,6 +112,7 @@ namespace Myapp
                 }
                 protected override void OnBindingContextChanged()
                 {
+                        base.OnBindingContextChanged();
                         parentItem = (Store)(BindingContext);
                         wItem = App.WebviewW;
                         hItem = App.WebviewH;

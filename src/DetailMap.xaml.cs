@@ -1,6 +1,7 @@
 namespace Myapp
 {
 	using System;
+	using System.Globalization;
 	using System.Linq;
 	using System.Collections.Generic;
 	using Xamarin.Forms;
@@ -19,6 +20,8 @@ namespace Myapp
 		private bool isPlay;
 		private bool isDraw;
 		private bool isArti;
+		// Requests still loading; the indicator stops when the last one ends.
+		int loading;
 		List<Store> myStore;
 		string mTitle, mButton, mBookmark;
 		Map storeMap;
@@ -59,8 +62,10 @@ namespace Myapp
                 // The span halves with each zoom step. 360 / 2^14 ≈ 0.022 degrees, and the slider
                 // ends give about 0.088 degrees at 12 and 0.0055 at 16.
                 var latlongdegrees = 360 / (Math.Pow(2, zoomLevel));
-                // Keeps the current center, so the slider changes only the zoom.
-                storeMap.MoveToRegion(new MapSpan(storeMap.VisibleRegion.Center, latlongdegrees, latlongdegrees));
+                // Keeps the current center, so the slider changes only the zoom. A map with no
+                // region yet has no center to keep.
+                if (storeMap.VisibleRegion != null)
+                    storeMap.MoveToRegion(new MapSpan(storeMap.VisibleRegion.Center, latlongdegrees, latlongdegrees));
             };
             Layout1.Children.Add(storeSlider);
 
@@ -86,6 +91,7 @@ namespace Myapp
 
 		protected override void OnBindingContextChanged()
 		{
+			base.OnBindingContextChanged();
 			// BindingContext must be a Store. Its itemid drives both the query and the lookup of
 			// the main pin.
 			parentItem = (Store) BindingContext;
@@ -142,11 +148,12 @@ namespace Myapp
 			storeMap.Pins.Add(pin);
 
 			// Four independent requests run, each asking for up to 5 stores near this point, so up
-			// to 20 extra pins can appear. Their order of arrival is not fixed.
-			GetOther("storeq11.php", item.latitude.ToString(), item.longitude.ToString());
-			GetOther("storeq12.php", item.latitude.ToString(), item.longitude.ToString());
-			GetOther("storeq13.php", item.latitude.ToString(), item.longitude.ToString());
-			GetOther("storeq14.php", item.latitude.ToString(), item.longitude.ToString());
+			// to 20 extra pins can appear. Their order of arrival is not fixed. The coordinates keep
+			// a decimal point whatever the phone's language.
+			GetOther("storeq11.php", item.latitude.ToString(CultureInfo.InvariantCulture), item.longitude.ToString(CultureInfo.InvariantCulture));
+			GetOther("storeq12.php", item.latitude.ToString(CultureInfo.InvariantCulture), item.longitude.ToString(CultureInfo.InvariantCulture));
+			GetOther("storeq13.php", item.latitude.ToString(CultureInfo.InvariantCulture), item.longitude.ToString(CultureInfo.InvariantCulture));
+			GetOther("storeq14.php", item.latitude.ToString(CultureInfo.InvariantCulture), item.longitude.ToString(CultureInfo.InvariantCulture));
 		}
 
 		void DisplayImage(string imageuri)
@@ -183,6 +190,7 @@ namespace Myapp
 		{
 			var service = new StoreWebservice();
 
+			loading++;
 			Indi2.IsRunning = true;
 			Indi2.IsVisible = true;
 			var e = await service.GetStoreJsonAsync("storeq3.php?keyon=" + parentItem.itemid);
@@ -201,8 +209,11 @@ namespace Myapp
 				catch (Exception)
 				{
 				}
-				Indi2.IsRunning = false;
-				Indi2.IsVisible = false;
+				if (--loading == 0)
+				{
+					Indi2.IsRunning = false;
+					Indi2.IsVisible = false;
+				}
 			});
 		}
 
@@ -210,8 +221,8 @@ namespace Myapp
 		{
 			var service = new StoreWebservice();
 
-			// All requests share one indicator, so the first to finish hides it while others may
-			// still be loading.
+			// All requests share one indicator, and the last to finish hides it.
+			loading++;
 			Indi2.IsRunning = true;
 			Indi2.IsVisible = true;
 			var e = await service.GetStoreJsonAsync(url + "?limit=5&lati=" + lati + "&longi=" + longi);
@@ -227,8 +238,11 @@ namespace Myapp
 				catch (Exception)
 				{
 				}
-				Indi2.IsRunning = false;
-				Indi2.IsVisible = false;
+				if (--loading == 0)
+				{
+					Indi2.IsRunning = false;
+					Indi2.IsVisible = false;
+				}
 			});
 		}
 

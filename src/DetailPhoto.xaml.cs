@@ -66,6 +66,7 @@ namespace Myapp
 		}
 		protected override void OnBindingContextChanged()
 		{
+			base.OnBindingContextChanged();
 			// The binding context must be a Photo set before the page appears, since ReadItem uses
 			// parentItem without a null check.
 			parentItem = (Photo)BindingContext;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 using Xamarin.Forms;
@@ -22,6 +23,8 @@ namespace Myapp
         bool isPlay;
         bool isDraw;
         bool isArti;
+        // Requests still loading; the indicator stops when the last one ends.
+        int loading;
 
         List<Store> myStore;
         List<Place> myPlace;
@@ -68,8 +71,9 @@ namespace Myapp
                 // 0.022°, and the 12–16 range gives about 0.088° down to 0.0055°.
                 double latlongdegrees = 360 / (Math.Pow(2, zoomLevel));
                 // Keeps the current centre and changes only the span, so zooming does not move
-                // away from what the user panned to.
-                storeMap.MoveToRegion(new MapSpan(storeMap.VisibleRegion.Center, latlongdegrees, latlongdegrees));
+                // away from what the user panned to. A map with no region yet has no centre to keep.
+                if (storeMap.VisibleRegion != null)
+                    storeMap.MoveToRegion(new MapSpan(storeMap.VisibleRegion.Center, latlongdegrees, latlongdegrees));
             };
             Layout1.Children.Add(storeSlider);
             totalMode = 5;
@@ -96,6 +100,7 @@ namespace Myapp
 
         protected override void OnBindingContextChanged()
         {
+            base.OnBindingContextChanged();
             // BindingContext must be a Store, because GetStore reads parentItem.itemid.
             parentItem = (Store)BindingContext;
             wItem = App.WebviewW;
@@ -137,11 +142,11 @@ namespace Myapp
             };
             storeMap.Pins.Add(pin);
             // There are four independent queries. Their pins are added in whatever order the
-            // responses arrive.
-            GetPlace("placeq1.php", item.latitude.ToString(), item.longitude.ToString());
-            GetPlace("placeq2.php", item.latitude.ToString(), item.longitude.ToString());
-            GetPlace("placeq3.php", item.latitude.ToString(), item.longitude.ToString());
-            GetPlace("placeq4.php", item.latitude.ToString(), item.longitude.ToString());
+            // responses arrive. The coordinates keep a decimal point whatever the phone's language.
+            GetPlace("placeq1.php", item.latitude.ToString(CultureInfo.InvariantCulture), item.longitude.ToString(CultureInfo.InvariantCulture));
+            GetPlace("placeq2.php", item.latitude.ToString(CultureInfo.InvariantCulture), item.longitude.ToString(CultureInfo.InvariantCulture));
+            GetPlace("placeq3.php", item.latitude.ToString(CultureInfo.InvariantCulture), item.longitude.ToString(CultureInfo.InvariantCulture));
+            GetPlace("placeq4.php", item.latitude.ToString(CultureInfo.InvariantCulture), item.longitude.ToString(CultureInfo.InvariantCulture));
         }
 
         void DisplayImage(string imageuri)
@@ -166,6 +171,7 @@ namespace Myapp
         async void GetStore()
         {
             var storeWebservice = new StoreWebservice();
+            loading++;
             Indi2.IsRunning = true;
             Indi2.IsVisible = true;
             var getStore = await storeWebservice.GetStoreJsonAsync("storeq3.php?keyon=" + parentItem.itemid);
@@ -184,15 +190,20 @@ namespace Myapp
                 catch (Exception)
                 { 
                 }
-                // This is outside the try, so the indicator is hidden even when loading fails.
-                Indi2.IsRunning = false;
-                Indi2.IsVisible = false;
+                // This is outside the try, so the last request to end hides the indicator even when
+                // loading fails.
+                if (--loading == 0)
+                {
+                    Indi2.IsRunning = false;
+                    Indi2.IsVisible = false;
+                }
             });
         }
 
         async void GetPlace(string url, string lati, string longi)
         {
             var placeWebservice = new PlaceWebservice();
+            loading++;
             Indi2.IsRunning = true;
             Indi2.IsVisible = true;
             // Each query asks for at most 5 places around the given coordinates.
@@ -207,8 +218,11 @@ namespace Myapp
                 catch (Exception)
                 {
                 }
-                Indi2.IsRunning = false;
-                Indi2.IsVisible = false;
+                if (--loading == 0)
+                {
+                    Indi2.IsRunning = false;
+                    Indi2.IsVisible = false;
+                }
             });
         }
 

@@ -89,6 +89,7 @@ namespace Myapp
 		}
 		protected override void OnBindingContextChanged()
 		{
+			base.OnBindingContextChanged();
 			// Must be a Room set before OnAppearing, which reads the item without a null check.
 			parentItem = (Room)BindingContext;
 			wItem =  App.WebviewW;

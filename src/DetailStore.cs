@@ -150,6 +150,7 @@ namespace Myapp
 
 		protected override void OnBindingContextChanged ()
 		{
+			base.OnBindingContextChanged ();
 			// The Store and the image size are captured here and only used later in OnAppearing.
 			// BindingContext must be set before the page appears, or DisplayItem dereferences
 			// null.

@@ -15,21 +15,21 @@ namespace Myapp
         }
 
         /// <summary>
-        /// Fetches url relative to baseurl and returns value.items. Deserialization errors and null
-        /// objResult or value produce an empty array; exceptions from GetAsync itself propagate to
-        /// the caller.
+        /// Fetches url relative to baseurl and returns value.items. A failed request,
+        /// deserialization errors and null objResult or value produce an empty array.
         /// </summary>
         public async Task<Gadget[]> GetGadgetJsonAsync(string url)
         {
 
             var httpClient = new HttpClient();
             httpClient.BaseAddress = new Uri(baseurl);
-            var responseMessage = await httpClient.GetAsync(url);
-            
-            string jsonSource = responseMessage.Content.ReadAsStringAsync().Result;
-            
+
             try
             {
+                var responseMessage = await httpClient.GetAsync(url);
+
+                string jsonSource = responseMessage.Content.ReadAsStringAsync().Result;
+
                 var objResult = JsonConvert.DeserializeObject<GadgetObject>(jsonSource);
                 return objResult.value.items;
 

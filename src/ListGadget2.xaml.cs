@@ -60,6 +60,7 @@ namespace Myapp
 		/// </summary>
 		protected override void OnBindingContextChanged ()
 		{
+			base.OnBindingContextChanged ();
 			GetGadget ();
 		}
 
@@ -81,6 +82,9 @@ namespace Myapp
 
 		void List1_ItemSelected (object sender, SelectedItemChangedEventArgs e)
 		{
+			// Clearing the selection below raises this again, with no item.
+			if (e.SelectedItem == null)
+				return;
 			Helpers.Settings.ShowMe = false;
 			var Gadgetitem = (Gadget)e.SelectedItem;
 			// Entries with a positive pricenew open the price page, all others the store list,
@@ -97,7 +101,8 @@ namespace Myapp
 				List.BindingContext = Gadgetitem;
 				Navigation.PushAsync (List);
 			}
-
+			// Cleared so that the same row opens its page again after coming back.
+			List1.SelectedItem = null;
 		}
 
 		void Search1_SearchButtonPressed (object sender, EventArgs e)

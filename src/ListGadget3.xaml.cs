@@ -52,6 +52,7 @@ namespace Myapp
         /// </summary>
         protected override void OnBindingContextChanged()
         {
+            base.OnBindingContextChanged();
             GetGadget();
         }
 
@@ -72,6 +73,9 @@ namespace Myapp
 
         void List1_ItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
+            // Clearing the selection below raises this again, with no item.
+            if (e.SelectedItem == null)
+                return;
             // Clearing ShowMe keeps OnDisappearing from calling ShowMe when this page is left for
             // a child page.
             Myapp.Helpers.Settings.ShowMe = false;
@@ -94,6 +98,8 @@ namespace Myapp
                 };
                 Navigation.PushAsync(Page);
             }
+            // Cleared so that the same row opens its page again after coming back.
+            List1.SelectedItem = null;
         }
 
         void Search1_SearchButtonPressed(object sender, EventArgs e)

@@ -75,6 +75,9 @@ namespace Myapp
 
         void List1_ItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
+            // Clearing the selection below raises this again, with no item.
+            if (e.SelectedItem == null)
+                return;
             // Cleared so that navigating forward to the detail page does not call ShowMe on the ad
             // service.
             Settings.ShowMe = false;
@@ -91,6 +94,8 @@ namespace Myapp
                 var view = new ListStore { BindingContext = myinf };
                 Navigation.PushAsync(view);
             }
+            // Cleared so that the same row opens its page again after coming back.
+            List1.SelectedItem = null;
         }
 
         void Search1_SearchButtonPressed(object sender, EventArgs e)

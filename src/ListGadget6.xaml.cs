@@ -73,11 +73,16 @@ namespace Myapp
 
         void List1_ItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
+            // Clearing the selection below raises this again, with no item.
+            if (e.SelectedItem == null)
+                return;
             // Prevents OnDisappearing from calling ShowMe while moving forward to ListStore.
             Settings.ShowMe = false;
             Gadget myinf = (Gadget)e.SelectedItem;
             var view = new ListStore { BindingContext = myinf };
             Navigation.PushAsync(view);
+            // Cleared so that the same row opens its page again after coming back.
+            List1.SelectedItem = null;
         }
 
         void Search1_SearchButtonPressed(object sender, EventArgs e)

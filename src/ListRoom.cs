@@ -90,6 +90,7 @@ namespace Myapp
         /// </summary>
         protected override void OnBindingContextChanged()
         {
+            base.OnBindingContextChanged();
             // Read Item
             myItem = (Store) BindingContext;
             // Sizes are captured here because DisplayImage, called later from OnAppearing, reads
@@ -124,16 +125,20 @@ namespace Myapp
 
         /// <summary>
         /// ShowMe is cleared before the push so that OnDisappearing skips it. Any exception from
-        /// the cast or the navigation is swallowed.
+        /// the cast or the navigation is swallowed. The selection is cleared after the push, so
+        /// the same room opens again after coming back; that raises this again, with no item.
         /// </summary>
         async void List1_ItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
+            if (e.SelectedItem == null)
+                return;
             try
             {
                 Myapp.Helpers.Settings.ShowMe = false;
                 Room mySelect = (Room)e.SelectedItem;
 
                     await Navigation.PushAsync(new DetailRoom() { BindingContext = mySelect });
+                List1.SelectedItem = null;
             }
             catch
             {
@@ -281,6 +286,7 @@ namespace Myapp
         /// </summary>
         protected override void OnBindingContextChanged()
         {
+            base.OnBindingContextChanged();
             // Read Item
             myItem = (Store)BindingContext;
             wItem = App.WebviewW;

@@ -37,6 +37,7 @@ namespace Myapp
 
                 protected override void OnBindingContextChanged()
                 {
+                        base.OnBindingContextChanged();
                         var search = (Store)BindingContext;
                         GetStore(search.gadget);
                 }
@@ -58,10 +59,15 @@ namespace Myapp
 
                 void List1_ItemSelected(object sender, SelectedItemChangedEventArgs e)
                 {
+                        // Clearing the selection below raises this again, with no item.
+                        if (e.SelectedItem == null)
+                                return;
                         Settings.ShowMe = false;
                         var newRouteDetailPage = new DetailStore();
                         newRouteDetailPage.BindingContext = (Store)e.SelectedItem;
                         Navigation.PushAsync(newRouteDetailPage);
+                        // Cleared so that the same row opens its page again after coming back.
+                        List1.SelectedItem = null;
                 }
 
                 async void GetStore(string text)

@@ -67,6 +67,7 @@ namespace Myapp
 
                 protected override void OnBindingContextChanged()
                 {
+                        base.OnBindingContextChanged();
                         var caption = (Gadget)BindingContext;
                         GetStore(caption.itemid.ToString());
                 }
@@ -95,12 +96,16 @@ namespace Myapp
 
                 void List1_ItemSelected(object sender, SelectedItemChangedEventArgs e)
                 {
+                        // Clearing the selection below raises this again, with no item.
+                        if (e.SelectedItem == null)
+                                return;
                         Settings.ShowMe = false;
                         Store CapSelected = (Store)e.SelectedItem;
                         var newRouteDetailPage = new DetailStore();
                         newRouteDetailPage.BindingContext = CapSelected;
                         Navigation.PushAsync(newRouteDetailPage);
-
+                        // Cleared so that the same row opens its page again after coming back.
+                        List1.SelectedItem = null;
                 }
 
                 void Search1_SearchButtonPressed(object sender, EventArgs e)

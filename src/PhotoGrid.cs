@@ -62,9 +62,10 @@ namespace Myapp
     {
       Layout tile;
 
-      //Clear any existing rows
+      //Clear any existing rows and tiles
       if (RowDefinitions.Any())
         RowDefinitions.Clear();
+      Children.Clear();
 
       // Reuses the list when the input already is one, so the sequence is enumerated at most once.
       var itemList = tiles as IList<T> ?? tiles.ToList();

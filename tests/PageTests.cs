@@ -1,4 +1,8 @@
+using System.Globalization;
 using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using Host;
 using Myapp.Helpers;
@@ -76,6 +80,38 @@ namespace Myapp.Tests
 
             screen.Do("tap 1");
             Assert.IsType<ListStore>(screen.Current);
+            screen.Do("back");
+            screen.Do("tap 1");
+            Assert.IsType<ListStore>(screen.Current);
+        }
+
+        [Theory]
+        [InlineData(typeof(ListGadget2))]
+        [InlineData(typeof(ListGadget3))]
+        public void AnAreaListThatCannotReachTheServerSaysDataKosong(System.Type type)
+        {
+            var screen = phone.Start();
+            var closed = new TcpListener(IPAddress.Loopback, 0);
+            closed.Start();
+            HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + ((IPEndPoint)closed.LocalEndpoint).Port);
+            closed.Stop();
+            try
+            {
+                Page page = null;
+                var log = PhoneFixture.LogOf(() => Phone.Main.Invoke(() =>
+                {
+                    page = (Page)System.Activator.CreateInstance(type);
+                    page.BindingContext = new Gadget("", "Jakarta") { itemid = 1 };
+                    screen.Current.Navigation.PushAsync(page);
+                }));
+
+                Assert.Contains("! Data Kosong: Data tidak ditemukan silahkan mencoba yg lain [OK]", log);
+                Assert.False(Phone.Main.Invoke(() => page.FindByName<ActivityIndicator>("Indi2").IsRunning));
+            }
+            finally
+            {
+                phone.Api.UseAsProxy();
+            }
         }
 
         [Fact]
@@ -154,39 +190,83 @@ namespace Myapp.Tests
             var grid = Phone.Main.Invoke(() => screen.Current.FindByName<PhotoGrid>("grdView"));
             Assert.Equal(2, grid.RowDefinitions.Count);
             Assert.Equal(new[] { 0, 1, 0 }, Phone.Main.Invoke(() => grid.Children.Select(Grid.GetColumn).ToArray()));
+            Phone.Main.Invoke(() => screen.Current.BindingContext = new Store { itemid = 101, store = "Hotel Monas Indah" });
+            Assert.Equal(3, Regex.Matches(screen.Show(), "  tile ").Count);
 
             string photo = screen.Do("tap 2");
             Assert.IsType<DetailPhoto>(screen.Current);
             Assert.Contains("Kolam Renang\nimage: http://img.example/photo/2002.jpg", photo);
         }
 
+        /// <summary>
+        /// Runs the app as on a phone set to Indonesian, whose numbers have a decimal comma.
+        /// </summary>
+        static void InIndonesian(System.Action action)
+        {
+            CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("id-ID");
+            try
+            {
+                action();
+            }
+            finally
+            {
+                CultureInfo.DefaultThreadCurrentCulture = null;
+            }
+        }
+
         [Fact]
         public void NearbyPlacesPinTheHotelAndTheNearestPlacesOfEachQuarterAndTheSliderZooms()
         {
-            var screen = OpenHotel();
+            InIndonesian(() =>
+            {
+                var screen = OpenHotel();
 
-            string map = screen.Do("press 4");
-            Assert.Contains("map: centre -6.1780, 106.8250, span 0.0289 x 0.0291 degrees\n  pin 1: Hotel Monas Indah (-6.1780, 106.8250)", map);
-            foreach (var place in new[] { "Monumen Nasional", "Museum Nasional", "Gedung Sate", "Bundaran HI" })
-                Assert.NotEqual("", Number(map, place));
+                string map = screen.Do("press 4");
+                Assert.Contains("map: centre -6.1780, 106.8250, span 0.0289 x 0.0291 degrees\n  pin 1: Hotel Monas Indah (-6.1780, 106.8250)", map);
+                foreach (var place in new[] { "Monumen Nasional", "Museum Nasional", "Gedung Sate", "Bundaran HI" })
+                    Assert.NotEqual("", Number(map, place));
 
-            string zoomed = screen.Do("slide 16");
-            Assert.Contains("map: centre -6.1780, 106.8250, span 0.0055 x 0.0055 degrees", zoomed);
+                string zoomed = screen.Do("slide 16");
+                Assert.Contains("map: centre -6.1780, 106.8250, span 0.0055 x 0.0055 degrees", zoomed);
+            });
+        }
+
+        [Theory]
+        [InlineData(typeof(DetailPlace))]
+        [InlineData(typeof(DetailMap))]
+        public void TheSliderLeavesAMapWithoutARegionAlone(System.Type type)
+        {
+            var screen = phone.Start();
+            Phone.Main.Invoke(() =>
+            {
+                var page = (Page)System.Activator.CreateInstance(type);
+                page.BindingContext = new Store { itemid = 999 };
+                screen.Current.Navigation.PushAsync(page);
+            });
+            screen.Show();
+
+            string page = screen.Do("slide 16");
+
+            Assert.Contains("map: no region yet", page);
+            Assert.Contains("slider: 16", page);
         }
 
         [Fact]
         public void NearbyHotelsPinTheOthersAndAPinOpensThatHotel()
         {
-            var screen = OpenHotel();
+            InIndonesian(() =>
+            {
+                var screen = OpenHotel();
 
-            string map = screen.Do("press 5");
-            Assert.Contains("  pin 1: Hotel Monas Indah (-6.1780, 106.8250)", map);
-            string sabang = Number(map, "Hotel Sabang Inn");
-            Assert.NotEqual("", Number(map, "Hotel Thamrin Raya"));
+                string map = screen.Do("press 5");
+                Assert.Contains("  pin 1: Hotel Monas Indah (-6.1780, 106.8250)", map);
+                string sabang = Number(map, "Hotel Sabang Inn");
+                Assert.NotEqual("", Number(map, "Hotel Thamrin Raya"));
 
-            string hotel = screen.Do("tap " + sabang);
-            Assert.IsType<DetailStore>(screen.Current);
-            Assert.Contains("Hotel Sabang Inn\n45*", hotel);
+                string hotel = screen.Do("tap " + sabang);
+                Assert.IsType<DetailStore>(screen.Current);
+                Assert.Contains("Hotel Sabang Inn\n45*", hotel);
+            });
         }
 
         [Fact]

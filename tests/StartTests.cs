@@ -39,6 +39,9 @@ namespace Myapp.Tests
             screen.Do("tap 1");
             Assert.IsType<ListStore>(screen.Current);
             Assert.Contains("Hotel Braga Heritage", screen.Show());
+            screen.Do("back");
+            screen.Do("tap 1");
+            Assert.IsType<ListStore>(screen.Current);
 
             screen.Do("back");
             screen.Do("type ");

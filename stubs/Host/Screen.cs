@@ -203,8 +203,11 @@ namespace Host
             {
                 var map = (Map)element;
                 var region = map.VisibleRegion;
-                text.AppendLine(string.Format(CultureInfo.InvariantCulture, "map: centre {0:0.0000}, {1:0.0000}, span {2:0.0000} x {3:0.0000} degrees",
-                    region.Center.Latitude, region.Center.Longitude, region.LatitudeDegrees, region.LongitudeDegrees));
+                if (region == null)
+                    text.AppendLine("map: no region yet");
+                else
+                    text.AppendLine(string.Format(CultureInfo.InvariantCulture, "map: centre {0:0.0000}, {1:0.0000}, span {2:0.0000} x {3:0.0000} degrees",
+                        region.Center.Latitude, region.Center.Longitude, region.LatitudeDegrees, region.LongitudeDegrees));
                 for (int i = 0; i < map.Pins.Count; i++)
                     text.AppendLine(string.Format(CultureInfo.InvariantCulture, "  pin {0}: {1} ({2:0.0000}, {3:0.0000})",
                         i + 1, map.Pins[i].Label, map.Pins[i].Position.Latitude, map.Pins[i].Position.Longitude));

@@ -1,5 +1,6 @@
 // Replacement for the Xamarin.Forms.Maps package (not served here): only the members the app
-// calls. The arithmetic is real; MoveToRegion sets VisibleRegion as a map renderer would.
+// calls. The arithmetic is real; VisibleRegion stays null until MoveToRegion sets it, as a map
+// renderer would.
 using System;
 using System.Collections.ObjectModel;
 
@@ -89,7 +90,6 @@ namespace Xamarin.Forms.Maps
         public Map()
         {
             Pins = new ObservableCollection<Pin>();
-            VisibleRegion = new MapSpan(new Position(0, 0), 90, 180);
         }
 
         public ObservableCollection<Pin> Pins { get; }
