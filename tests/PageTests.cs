@@ -2,7 +2,6 @@ using System.Globalization;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using Host;
 using Myapp.Helpers;
@@ -41,6 +40,20 @@ namespace Myapp.Tests
             return Regex.Match(page, @"^  (?:pin )?(\d+)[.:] " + Regex.Escape(text), RegexOptions.Multiline).Groups[1].Value;
         }
 
+        /// <summary>
+        /// Opens a page of type on the current tab, as a caller holding context does.
+        /// </summary>
+        static Page Push(Screen screen, System.Type type, object context)
+        {
+            return Phone.Main.Invoke(() =>
+            {
+                var page = (Page)System.Activator.CreateInstance(type);
+                page.BindingContext = context;
+                screen.Current.Navigation.PushAsync(page);
+                return page;
+            });
+        }
+
         [Fact]
         public void AreasListTheChildrenFilterAndOpenADeeperAreaOrTheHotels()
         {
@@ -67,14 +80,8 @@ namespace Myapp.Tests
         public void ListGadget2And4ListTheAreasOfTheirGadget(System.Type type)
         {
             var screen = phone.Start();
-            var jakarta = new Gadget("", "Jakarta") { itemid = 1 };
 
-            Phone.Main.Invoke(() =>
-            {
-                var page = (Page)System.Activator.CreateInstance(type);
-                page.BindingContext = jakarta;
-                screen.Current.Navigation.PushAsync(page);
-            });
+            Push(screen, type, new Gadget("", "Jakarta") { itemid = 1 });
             string areas = screen.Show();
             Assert.Contains("  2. Jakarta Selatan", areas);
 
@@ -91,19 +98,11 @@ namespace Myapp.Tests
         public void AnAreaListThatCannotReachTheServerSaysDataKosong(System.Type type)
         {
             var screen = phone.Start();
-            var closed = new TcpListener(IPAddress.Loopback, 0);
-            closed.Start();
-            HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + ((IPEndPoint)closed.LocalEndpoint).Port);
-            closed.Stop();
+            HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + PhoneFixture.FreePort());
             try
             {
                 Page page = null;
-                var log = PhoneFixture.LogOf(() => Phone.Main.Invoke(() =>
-                {
-                    page = (Page)System.Activator.CreateInstance(type);
-                    page.BindingContext = new Gadget("", "Jakarta") { itemid = 1 };
-                    screen.Current.Navigation.PushAsync(page);
-                }));
+                var log = PhoneFixture.LogOf(() => page = Push(screen, type, new Gadget("", "Jakarta") { itemid = 1 }));
 
                 Assert.Contains("! Data Kosong: Data tidak ditemukan silahkan mencoba yg lain [OK]", log);
                 Assert.False(Phone.Main.Invoke(() => page.FindByName<ActivityIndicator>("Indi2").IsRunning));
@@ -237,12 +236,7 @@ namespace Myapp.Tests
         public void TheSliderLeavesAMapWithoutARegionAlone(System.Type type)
         {
             var screen = phone.Start();
-            Phone.Main.Invoke(() =>
-            {
-                var page = (Page)System.Activator.CreateInstance(type);
-                page.BindingContext = new Store { itemid = 999 };
-                screen.Current.Navigation.PushAsync(page);
-            });
+            Push(screen, type, new Store { itemid = 999 });
             screen.Show();
 
             string page = screen.Do("slide 16");
