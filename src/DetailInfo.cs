@@ -133,9 +133,7 @@ namespace Myapp
 
                         if (Settings.ShowMe)
                         {
-                                var myfuncinter = DependencyService.Get<IMyadmobinter>();
-
-                                myfuncinter.ShowMe();
+                                DependencyService.Get<IMyadmobinter>().ShowMe();
 
                         }
 

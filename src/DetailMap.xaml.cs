@@ -138,10 +138,9 @@ namespace Myapp
 			};
 			// Tapping a pin opens the details of that same store.
 			pin.Clicked += async (sender, args) => {
-				Store detil = item;
 				var itemPage = new DetailStore()
 				{
-					BindingContext = detil
+					BindingContext = item
 				};
 				await Navigation.PushAsync(itemPage);
 			};
@@ -175,10 +174,9 @@ namespace Myapp
 				// Each pin opens its own store, because the foreach variable is captured fresh on
 				// every pass.
 				pin.Clicked += async (sender, args) => {
-					Store detil = other;
 					var itemPage = new DetailStore()
 					{
-						BindingContext = detil
+						BindingContext = other
 					};
 					await Navigation.PushAsync(itemPage);
 				};

@@ -110,8 +110,7 @@ namespace Myapp
 		}
 		private int PMultiChange(int source)
 		{
-			int target = (int)(source * App.PMulti);
-			return target;
+			return (int)(source * App.PMulti);
 		}
 	}
 }

@@ -11,7 +11,7 @@ namespace Myapp
 
                 public int TotalBytes { get; private set; }
                 public int BytesReceived { get; private set; }
-                public float PercentComplete { get { return ((float)BytesReceived) / ((float)TotalBytes) * 100; } }
+                public float PercentComplete { get { return ((float)BytesReceived) / TotalBytes * 100; } }
                 public string Filename { get; private set; }
                 public bool IsFinished { get { return this.BytesReceived == this.TotalBytes; } }
         }

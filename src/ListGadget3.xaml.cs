@@ -3,7 +3,6 @@ namespace Myapp
 	using System;
 	using System.Linq;
 	using System.Collections.Generic;
-	using System.Threading.Tasks;
 	using Xamarin.Forms;
 	using Myapp.Helpers;
 
@@ -140,7 +139,7 @@ namespace Myapp
                     List1.ItemsSource = dummy;
                     // An empty result only raises an alert. The alert task is not awaited.
                     if (e.Count() < 1) {
-                        Task t = DisplayAlert("Data Kosong", "Data tidak ditemukan silahkan mencoba yg lain", "OK");
+                        DisplayAlert("Data Kosong", "Data tidak ditemukan silahkan mencoba yg lain", "OK");
                     }
                 }
                 catch (Exception)

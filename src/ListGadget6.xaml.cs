@@ -78,8 +78,7 @@ namespace Myapp
                 return;
             // Prevents OnDisappearing from calling ShowMe while moving forward to ListStore.
             Settings.ShowMe = false;
-            Gadget myinf = (Gadget)e.SelectedItem;
-            var view = new ListStore { BindingContext = myinf };
+            var view = new ListStore { BindingContext = e.SelectedItem };
             Navigation.PushAsync(view);
             // Cleared so that the same row opens its page again after coming back.
             List1.SelectedItem = null;

@@ -125,7 +125,7 @@ namespace Myapp
 
         /// <summary>
         /// ShowMe is cleared before the push so that OnDisappearing skips it. Any exception from
-        /// the cast or the navigation is swallowed. The selection is cleared after the push, so
+        /// opening the room is swallowed. The selection is cleared after the push, so
         /// the same room opens again after coming back; that raises this again, with no item.
         /// </summary>
         async void List1_ItemSelected(object sender, SelectedItemChangedEventArgs e)
@@ -135,9 +135,7 @@ namespace Myapp
             try
             {
                 Myapp.Helpers.Settings.ShowMe = false;
-                Room mySelect = (Room)e.SelectedItem;
-
-                    await Navigation.PushAsync(new DetailRoom() { BindingContext = mySelect });
+                await Navigation.PushAsync(new DetailRoom() { BindingContext = e.SelectedItem });
                 List1.SelectedItem = null;
             }
             catch
@@ -164,7 +162,7 @@ namespace Myapp
         {
             storeImage.WidthRequest = wItem;
             storeImage.HeightRequest = hItem;
-            storeImage.Source = (string)imageuri;
+            storeImage.Source = imageuri;
         }
 
         /// <summary>
@@ -192,7 +190,7 @@ namespace Myapp
                         {
                             // The alert task is not awaited, so the spinner is hidden while the
                             // alert is still open.
-                            var alert = DisplayAlert("Data Kosong", "Data tidak ditemukan silahkan mencoba yg lain", "OK");
+                            DisplayAlert("Data Kosong", "Data tidak ditemukan silahkan mencoba yg lain", "OK");
 
                         }
                     }
@@ -350,7 +348,7 @@ namespace Myapp
 
                         if (todos.Count() < 1)
                         {
-                            var alert = DisplayAlert("Data Kosong", "Data tidak ditemukan silahkan mencoba yg lain", "OK");
+                            DisplayAlert("Data Kosong", "Data tidak ditemukan silahkan mencoba yg lain", "OK");
 
                         }
                     }

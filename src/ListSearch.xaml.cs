@@ -64,7 +64,7 @@ namespace Myapp
                                 return;
                         Settings.ShowMe = false;
                         var newRouteDetailPage = new DetailStore();
-                        newRouteDetailPage.BindingContext = (Store)e.SelectedItem;
+                        newRouteDetailPage.BindingContext = e.SelectedItem;
                         Navigation.PushAsync(newRouteDetailPage);
                         // Cleared so that the same row opens its page again after coming back.
                         List1.SelectedItem = null;
@@ -85,7 +85,7 @@ namespace Myapp
 
                                         if (all.Count() < 1)
                                         {
-                                                var test = DisplayAlert("Data Kosong", "Data tidak ditemukan silahkan mencoba yg lain", "OK");
+                                                DisplayAlert("Data Kosong", "Data tidak ditemukan silahkan mencoba yg lain", "OK");
                                         }
                                 }
                                 catch (Exception)

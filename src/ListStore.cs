@@ -84,9 +84,7 @@ namespace Myapp
 
                         if (Settings.ShowMe)
                         {
-                                var myfuncinter = DependencyService.Get<IMyadmobinter>();
-
-                                myfuncinter.ShowMe();
+                                DependencyService.Get<IMyadmobinter>().ShowMe();
 
                         }
 
@@ -100,9 +98,8 @@ namespace Myapp
                         if (e.SelectedItem == null)
                                 return;
                         Settings.ShowMe = false;
-                        Store CapSelected = (Store)e.SelectedItem;
                         var newRouteDetailPage = new DetailStore();
-                        newRouteDetailPage.BindingContext = CapSelected;
+                        newRouteDetailPage.BindingContext = e.SelectedItem;
                         Navigation.PushAsync(newRouteDetailPage);
                         // Cleared so that the same row opens its page again after coming back.
                         List1.SelectedItem = null;
@@ -140,7 +137,7 @@ namespace Myapp
 
                                         if (all.Count()<1)
                                         {
-                                                var test = DisplayAlert("Data Kosong", "Data tidak ditemukan silahkan mencoba yg lain", "OK");
+                                                DisplayAlert("Data Kosong", "Data tidak ditemukan silahkan mencoba yg lain", "OK");
                                         }
                                 }
                                 catch (Exception)

@@ -33,7 +33,7 @@ namespace Myapp
 	
     public object CommandParameter
     {
-      get { return (object)base.GetValue(CommandParameterProperty); }
+      get { return base.GetValue(CommandParameterProperty); }
       set { base.SetValue(CommandParameterProperty, value); }
     }
 	
@@ -71,7 +71,7 @@ namespace Myapp
       var itemList = tiles as IList<T> ?? tiles.ToList();
 
       //calculate number of rows needed to display all tiles, then add to grid
-      var numRows = Math.Ceiling((float)itemList.Count / (float)MaxColumns);
+      var numRows = Math.Ceiling((float)itemList.Count / MaxColumns);
       for (int i = 0; i < numRows; i++)
         RowDefinitions.Add(new RowDefinition { Height = TileHeight });
 
@@ -82,7 +82,7 @@ namespace Myapp
         var gridColumn = itemCount % MaxColumns;
 
         //Determine the position row of the item in grid
-        var gridRow = (int)Math.Floor((float)itemCount / (float)MaxColumns);
+        var gridRow = (int)Math.Floor((float)itemCount / MaxColumns);
 
         //Create a new grid tile, passing in the current photo object
         tile = await BuildTile(itemList[itemCount]);
@@ -161,7 +161,7 @@ namespace Myapp
           Helpers.Settings.ShowMe = false;
 
           var next = new DetailPhoto();
-          next.BindingContext = (Photo)item1;
+          next.BindingContext = item1;
           Navigation.PushAsync(next);
         };
         grid.GestureRecognizers.Add(tgr);

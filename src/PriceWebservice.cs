@@ -34,12 +34,10 @@ namespace Myapp
 
                                 string content = response.Content.ReadAsStringAsync().Result;
 
-                                var json = content;
-
                                 var setting = new JsonSerializerSettings();
                                 setting.NullValueHandling = NullValueHandling.Ignore;
 
-                                var deserializedKego = JsonConvert.DeserializeObject<StoreObject>(json, setting);
+                                var deserializedKego = JsonConvert.DeserializeObject<StoreObject>(content, setting);
                                 return deserializedKego.value.items;
 
                         }

@@ -64,8 +64,7 @@ namespace Myapp
         {
             lock (locker)
             {
-                var count = database.ExecuteScalar<int>("select count(1) from room");
-                return count;
+                return database.ExecuteScalar<int>("select count(1) from room");
             }
         }
 
@@ -73,8 +72,7 @@ namespace Myapp
         {
             lock (locker)
             {
-                var count = database.ExecuteScalar<int>("select max(stamp) from room");
-                return count;
+                return database.ExecuteScalar<int>("select max(stamp) from room");
             }
         }
 
