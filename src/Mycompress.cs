@@ -88,7 +88,7 @@ namespace Myapp
 		{
 			long checksum = Octal(block, 148, 8);
 			long sum = 0;
-			for (int i = 0; i < 512; i++)
+			for (int i = 0; i < HeaderSize; i++)
 				sum += (i >= 148 && i < 156) ? (byte)' ' : block[i];
 			if (sum != checksum)
 				throw new TarException("Header checksum is invalid.");

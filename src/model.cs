@@ -1,6 +1,5 @@
 using System;
 using SQLite;
-using System.Globalization;
 namespace Myapp
 {
     public class Brand
@@ -203,8 +202,8 @@ namespace Myapp
         /// fraction. With a rate of 15000, a price of 1.5 gives 22500, shown in id-ID currency
         /// format.
         /// </summary>
-        public string pricenewrp { get { return String.Format(new CultureInfo("id-ID"), "{0:C}", (Int32)(pricenew * Myconstants.dollar)); } }
-		public string priceoldrp { get { return String.Format(new CultureInfo("id-ID"), "{0:C}", (Int32)(priceold * Myconstants.dollar)); } }
+        public string pricenewrp { get { return String.Format(Myconstants.ciIndonesia, "{0:C}", (Int32)(pricenew * Myconstants.dollar)); } }
+		public string priceoldrp { get { return String.Format(Myconstants.ciIndonesia, "{0:C}", (Int32)(priceold * Myconstants.dollar)); } }
         /// <summary>
         /// "g" is the short date plus the short time.
         /// </summary>
@@ -272,7 +271,7 @@ namespace Myapp
 		{
 			get
 			{
-				try { return "Rate: " + String.Format(new CultureInfo("id-ID"), "{0:C}", (Int32)(pricenew * Myconstants.dollar)); }
+				try { return "Rate: " + String.Format(Myconstants.ciIndonesia, "{0:C}", (Int32)(pricenew * Myconstants.dollar)); }
 				catch (Exception) { return String.Empty; }
 			}
 		}
