@@ -8,10 +8,10 @@ namespace Myapp
 	{
 		public GadgetCell4 ()
 		{
-			var web1 = new Label{ VerticalTextAlignment = TextAlignment.Center, HorizontalTextAlignment= TextAlignment.Start, TextColor = Color.Black, FontSize = (Device.OnPlatform(App.FMicro,App.FMicro,App.FSmall)),  FontAttributes = FontAttributes.Bold};
-			web1.SetBinding (Label.TextProperty, "gadget");
+			var gadgetLabel = new Label{ VerticalTextAlignment = TextAlignment.Center, HorizontalTextAlignment= TextAlignment.Start, TextColor = Color.Black, FontSize = (Device.OnPlatform(App.FMicro,App.FMicro,App.FSmall)),  FontAttributes = FontAttributes.Bold};
+			gadgetLabel.SetBinding (Label.TextProperty, "gadget");
 
-			var layout = new StackLayout {Padding = new Thickness (5), Children = {web1}};
+			var layout = new StackLayout {Padding = new Thickness (5), Children = {gadgetLabel}};
 
 			this.View = layout;
 

@@ -7,13 +7,13 @@ namespace Myapp
 	{
 		public GadgetCell5 ()
 		{
-			var web1 = new Xamarin.Forms.Label{ VerticalTextAlignment = TextAlignment.Center, HorizontalTextAlignment= TextAlignment.Start, TextColor = Color.Black, FontSize = (Device.OnPlatform(App.FMicro,App.FMicro,App.FSmall)),  FontAttributes = FontAttributes.Bold};
-			web1.SetBinding (Label.TextProperty, "gadget");
+			var gadgetLabel = new Xamarin.Forms.Label{ VerticalTextAlignment = TextAlignment.Center, HorizontalTextAlignment= TextAlignment.Start, TextColor = Color.Black, FontSize = (Device.OnPlatform(App.FMicro,App.FMicro,App.FSmall)),  FontAttributes = FontAttributes.Bold};
+			gadgetLabel.SetBinding (Label.TextProperty, "gadget");
 
-			var web2 = new Xamarin.Forms.Label{ VerticalTextAlignment = TextAlignment.Center, HorizontalTextAlignment= TextAlignment.Start, TextColor = Color.FromHex("42A5F5"), FontSize = (Device.OnPlatform(App.FPico,App.FPico,App.FNano)),  FontAttributes = FontAttributes.Bold};
-			web2.SetBinding (Label.TextProperty, "location");
+			var locationLabel = new Xamarin.Forms.Label{ VerticalTextAlignment = TextAlignment.Center, HorizontalTextAlignment= TextAlignment.Start, TextColor = Color.FromHex("42A5F5"), FontSize = (Device.OnPlatform(App.FPico,App.FPico,App.FNano)),  FontAttributes = FontAttributes.Bold};
+			locationLabel.SetBinding (Label.TextProperty, "location");
 
-			var layout = new StackLayout {Padding = new Thickness (5), Children = {web1,web2}};
+			var layout = new StackLayout {Padding = new Thickness (5), Children = {gadgetLabel,locationLabel}};
 
 			this.View = layout;
 

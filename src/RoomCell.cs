@@ -10,7 +10,7 @@ namespace Myapp
 	{
 		public RoomCell ()
 		{
-            var userLabel = new Label
+            var storeLabel = new Label
             {
                 VerticalTextAlignment = TextAlignment.Start,
                 HorizontalTextAlignment = TextAlignment.Start,
@@ -20,16 +20,16 @@ namespace Myapp
             };
             // Binding paths are plain strings, so renaming store, custom2 or image on Room breaks
             // them without a compile error.
-            userLabel.SetBinding(Label.TextProperty, "store");
+            storeLabel.SetBinding(Label.TextProperty, "store");
 
-            var addressLabel = new Label
+            var rateLabel = new Label
             {
                 VerticalTextAlignment = TextAlignment.Start,
                 HorizontalTextAlignment = TextAlignment.Start,
                 TextColor = Color.White,
                 FontSize = Device.OnPlatform(App.FPico, App.FPico, App.FNano)
             };
-            addressLabel.SetBinding(Label.TextProperty, "custom2");
+            rateLabel.SetBinding(Label.TextProperty, "custom2");
 
             // The thumbnail height is App.WebviewH3, the same amount added to the iOS row height
             // below.
@@ -49,8 +49,8 @@ namespace Myapp
                 Padding = new Thickness(10, 0, 10, 0),
                 Children = {
                     thumb,
-                    userLabel, 
-                    addressLabel
+                    storeLabel, 
+                    rateLabel
                     },
             };
 

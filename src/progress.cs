@@ -33,7 +33,7 @@ namespace Myapp
 	}
 	public class PhotoCell : ViewCell {
 		public PhotoCell() {
-			var itemid = new Label {
+			var store = new Label {
 				YAlign = TextAlignment.Center,
 				XAlign = TextAlignment.Start,
 				TextColor = Color.White,
@@ -42,10 +42,8 @@ namespace Myapp
 					Font.SystemFontOfSize (App.FSmall, FontAttributes.Bold),
 					Font.SystemFontOfSize (App.FMedium, FontAttributes.Bold))
 			};
-			// The variable names do not match the bindings: this label shows "store", and the next
-			// one shows "custom3".
-			itemid.SetBinding(Label.TextProperty, "store");
-			var store = new Label {
+			store.SetBinding(Label.TextProperty, "store");
+			var custom3 = new Label {
 				YAlign = TextAlignment.Center,
 				XAlign = TextAlignment.Start,
 				TextColor = Color.FromHex("FFA000"),
@@ -54,7 +52,7 @@ namespace Myapp
 					Font.SystemFontOfSize (App.FSmall, FontAttributes.Bold),
 					Font.SystemFontOfSize (App.FMedium, FontAttributes.Bold))
 			};
-			store.SetBinding(Label.TextProperty, "custom3");
+			custom3.SetBinding(Label.TextProperty, "custom3");
 			var custom1 = new Label {
 				YAlign = TextAlignment.Center,
 				XAlign = TextAlignment.Start,
@@ -92,8 +90,8 @@ namespace Myapp
 					new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) }
 				}
 			};
-			StackMainTop.Children.Add (itemid, 0, 0);
-			StackMainTop.Children.Add (store, 1, 0);
+			StackMainTop.Children.Add (store, 0, 0);
+			StackMainTop.Children.Add (custom3, 1, 0);
 			StackLayout StackMainBot = new StackLayout {
 				Padding = new Thickness(10, 0, 10, 0),
 				Children = { StackMainTop, custom1, custom2 }
@@ -103,15 +101,15 @@ namespace Myapp
 		protected override void OnBindingContextChanged(){
 			base.OnBindingContextChanged();
 			if (Device.OS == TargetPlatform.Android) {
-				var photo = (Store)BindingContext;
+				var item = (Store)BindingContext;
 				// Only Android gets an explicit row height, stepped by the length of the store
 				// text. With a multiplier of 1, a length of 45 passes the 30 step: 60, plus 30,
 				// gives 90.
-				if (photo.store.Length > PMultiChange(90)) {
+				if (item.store.Length > PMultiChange(90)) {
 					Height = PMultiChange(100);
-				} else if(photo.store.Length > PMultiChange(60)) {
+				} else if(item.store.Length > PMultiChange(60)) {
 					Height = PMultiChange(80);
-				} else if(photo.store.Length > PMultiChange(30)) {
+				} else if(item.store.Length > PMultiChange(30)) {
 					Height = PMultiChange(60);
 				} else {
 					Height = PMultiChange(40);
