@@ -116,8 +116,8 @@ namespace Myapp
 
         protected override void OnDisappearing()
         {
-            // ShowMe is set true on every appearing. Navigation that clears it first, like a photo
-            // tile tap, skips this call.
+            // ShowMe is set true on every appearing, and nothing on this page clears it, so leaving
+            // it always makes this call.
             if (Helpers.Settings.ShowMe)
                 DependencyService.Get<IMyadmobinter>().ShowMe();
             base.OnDisappearing();

@@ -95,12 +95,12 @@ namespace Myapp
       }
     }
 
-    async Task<Layout> BuildTile(object item1)
+    async Task<Layout> BuildTile(object item)
     {
       // The tile views are built inside Task.Run and added to Children after the await.
       return await Task.Run(() =>
       {
-        var grid = new AbsoluteLayout { Padding = new Thickness(0, 0, 0, 0) };
+        var tile = new AbsoluteLayout { Padding = new Thickness(0, 0, 0, 0) };
 
         var imageView = new Mybigimage
         {
@@ -110,12 +110,12 @@ namespace Myapp
           HorizontalOptions = LayoutOptions.Start,
           WidthRequest = App.WebviewW1,
           HeightRequest = App.WebviewH3,
-          Source = ((Photo)item1).image,
+          Source = ((Photo)item).image,
         };
         // The flag All with bounds (0, 0, 1, 1) makes the image cover the whole tile.
         AbsoluteLayout.SetLayoutFlags(imageView, AbsoluteLayoutFlags.All);
         AbsoluteLayout.SetLayoutBounds(imageView, new Rectangle(0, 0, 1, 1));
-        grid.Children.Add(imageView);
+        tile.Children.Add(imageView);
 
         // Periksa: http://forums.xamarin.com/discussion/20464/fonttemplate-java-lang-outofmemoryerror
         if (Device.OS == TargetPlatform.WinPhone)
@@ -125,13 +125,13 @@ namespace Myapp
               YAlign = TextAlignment.Start,
               XAlign = TextAlignment.Start,
               TextColor = Color.White,
-              Text = ((Photo)item1).store,
+              Text = ((Photo)item).store,
             };
             AbsoluteLayout.SetLayoutFlags(textLabel, AbsoluteLayoutFlags.PositionProportional);
             // The caption is positioned proportionally near the bottom-left corner and sized to
             // its text.
             AbsoluteLayout.SetLayoutBounds(textLabel, new Rectangle(0.05f, 0.95f, AbsoluteLayout.AutoSize, AbsoluteLayout.AutoSize));
-            grid.Children.Add(textLabel);
+            tile.Children.Add(textLabel);
         }
         else 
         {
@@ -141,32 +141,32 @@ namespace Myapp
               XAlign = TextAlignment.Start,
               TextColor = Color.White,
               Font = Device.OnPlatform(Font.SystemFontOfSize(App.FNano, FontAttributes.Bold), Font.SystemFontOfSize(App.FNano, FontAttributes.Bold), Font.SystemFontOfSize(App.FMicro, FontAttributes.Bold)),
-              Text = ((Photo)item1).store,
+              Text = ((Photo)item).store,
             };
             AbsoluteLayout.SetLayoutFlags(textLabel, AbsoluteLayoutFlags.PositionProportional);
             AbsoluteLayout.SetLayoutBounds(textLabel, new Rectangle(0.05f, 0.95f, AbsoluteLayout.AutoSize, AbsoluteLayout.AutoSize));
-            grid.Children.Add(textLabel);
+            tile.Children.Add(textLabel);
         }
 
         // A tap both runs the bound Command with the photo as parameter and raises Tapped below.
         var tgr = new TapGestureRecognizer
         {
           Command = Command,
-          CommandParameter = item1,
+          CommandParameter = item,
         };
         tgr.Tapped += (sender, e) =>
         {
-          // Clears the flag that DetailPlace.OnDisappearing checks, so that page skips its ShowMe
+          // Clears the flag that ListPhoto.OnDisappearing checks, so that page skips its ShowMe
           // call during this navigation.
           Helpers.Settings.ShowMe = false;
 
           var next = new DetailPhoto();
-          next.BindingContext = item1;
+          next.BindingContext = item;
           Navigation.PushAsync(next);
         };
-        grid.GestureRecognizers.Add(tgr);
+        tile.GestureRecognizers.Add(tgr);
 
-        return grid;
+        return tile;
       });
     }
 
