@@ -22,7 +22,7 @@ namespace Myapp
                 List<Store> myStore;
                 string mTitle, mButton, mBookmark;
                 Slider storeSlider;
-                IEnumerable<Store> dummy;
+                IEnumerable<Store> stores;
                 [System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Forms.Build.Tasks.XamlG", "0.0.0.0")]
                 private Mybigimage storeImage;
                 [System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Forms.Build.Tasks.XamlG", "0.0.0.0")]
@@ -198,15 +198,15 @@ namespace Myapp
                         var Storeservice = new StoreWebservice();
                         Indi2.IsRunning = true;
                         Indi2.IsVisible = true;
-                        Store[] al = await Storeservice.GetStoreJsonAsync("storeq2.php?keyon=" + parentItem.itemid);
+                        Store[] all = await Storeservice.GetStoreJsonAsync("storeq2.php?keyon=" + parentItem.itemid);
 
                         Device.BeginInvokeOnMainThread(() =>
                         {
                                 try
                                 {
-                                        dummy = al;
+                                        stores = all;
 
-                                        myStore = dummy.ToList();
+                                        myStore = stores.ToList();
 
                                         myItem = myStore.Find(x => x.itemid == parentItem.itemid);
 

@@ -26,7 +26,7 @@ namespace Myapp
 		string mTitle, mButton, mBookmark;
 		Map storeMap;
 		Slider storeSlider;
-		IEnumerable<Store> dummy;
+		IEnumerable<Store> stores;
 
 		public DetailMap()
 		{
@@ -191,14 +191,14 @@ namespace Myapp
 			loading++;
 			Indi2.IsRunning = true;
 			Indi2.IsVisible = true;
-			var e = await service.GetStoreJsonAsync("storeq3.php?keyon=" + parentItem.itemid);
+			var result = await service.GetStoreJsonAsync("storeq3.php?keyon=" + parentItem.itemid);
 
 			Xamarin.Forms.Device.BeginInvokeOnMainThread(() =>
 			{
 				try
 				{
-					dummy = e;
-					myStore = dummy.ToList();
+					stores = result;
+					myStore = stores.ToList();
 					// Find returns null when no row has the parent's itemid. DisplayItem then
 					// throws, the catch hides it, and the map stays without pins.
 					myItem = myStore.Find(x => x.itemid == parentItem.itemid);
@@ -223,15 +223,15 @@ namespace Myapp
 			loading++;
 			Indi2.IsRunning = true;
 			Indi2.IsVisible = true;
-			var e = await service.GetStoreJsonAsync(url + "?limit=5&lati=" + lati + "&longi=" + longi);
+			var result = await service.GetStoreJsonAsync(url + "?limit=5&lati=" + lati + "&longi=" + longi);
 
 			Xamarin.Forms.Device.BeginInvokeOnMainThread(() =>
 			{
 				try
 				{
-					// Each response overwrites dummy, so it holds only the most recent batch.
-					dummy = e;
-					DisplayOther(dummy.ToList());
+					// Each response overwrites stores, so it holds only the most recent batch.
+					stores = result;
+					DisplayOther(stores.ToList());
 				}
 				catch (Exception)
 				{

@@ -21,7 +21,7 @@ namespace Myapp
 		string mButton;
 		string mBookmark;
 		Slider storeSlider;
-		IEnumerable<Photo> dummy;
+		IEnumerable<Photo> photos;
 
 		public DetailPhoto()
 		{

@@ -36,8 +36,8 @@ namespace Myapp
         Map storeMap;
         Slider storeSlider;
 
-        IEnumerable<Store> dummy;
-        IEnumerable<Place> dummyPlace;
+        IEnumerable<Store> stores;
+        IEnumerable<Place> places;
 
         public DetailPlace()
         {
@@ -174,14 +174,14 @@ namespace Myapp
             loading++;
             Indi2.IsRunning = true;
             Indi2.IsVisible = true;
-            var getStore = await storeWebservice.GetStoreJsonAsync("storeq3.php?keyon=" + parentItem.itemid);
+            var result = await storeWebservice.GetStoreJsonAsync("storeq3.php?keyon=" + parentItem.itemid);
             // UI controls and map pins are only updated on the main thread.
             Device.BeginInvokeOnMainThread(() =>
             {
                 try
                 {
-                    dummy = getStore;
-                    myStore = dummy.ToList();
+                    stores = result;
+                    myStore = stores.ToList();
                     // Find returns null when no item matches. DisplayItem then throws, the catch
                     // swallows it, and the map stays unchanged.
                     myItem = myStore.Find(x => x.itemid == parentItem.itemid);
@@ -207,13 +207,13 @@ namespace Myapp
             Indi2.IsRunning = true;
             Indi2.IsVisible = true;
             // Each query asks for at most 5 places around the given coordinates.
-            var getPlace = await placeWebservice.GetPlaceJsonAsync(url + "?limit=5&lati=" + lati + "&longi=" + longi);
+            var result = await placeWebservice.GetPlaceJsonAsync(url + "?limit=5&lati=" + lati + "&longi=" + longi);
             Device.BeginInvokeOnMainThread(() =>
             {
                 try
                 {
-                    dummyPlace = getPlace;
-                    DisplayOther(dummyPlace.ToList());
+                    places = result;
+                    DisplayOther(places.ToList());
                 }
                 catch (Exception)
                 {

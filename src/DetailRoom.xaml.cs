@@ -21,7 +21,7 @@ namespace Myapp
 		string mButton;
 		string mBookmark;
 		Slider storeSlider;
-		IEnumerable<Room> dummy;
+		IEnumerable<Room> rooms;
 
 		public DetailRoom()
 		{
@@ -125,18 +125,18 @@ namespace Myapp
 			{
 				// The description goes into the HTML unescaped, so its markup is rendered; the
 				// font size in pixels depends on the platform.
-				string htmlSource0 = "<html><body><font color='white' style='font-size:" + Device.OnPlatform<int> (App.FMicro, App.FNano, App.FMicro) + "px'>" + item.description + "</font></body></html>" ;
+				string htmlSource = "<html><body><font color='white' style='font-size:" + Device.OnPlatform<int> (App.FMicro, App.FNano, App.FMicro) + "px'>" + item.description + "</font></body></html>" ;
 				
 				// Uses the same platform test as the constructor, so the HTML goes to whichever
 				// view was created there.
 				if (Device.OS == TargetPlatform.WinPhone)
 				{
-					descHtml.Content = htmlSource0;
+					descHtml.Content = htmlSource;
 				}
 				else
 				{
 					descView.Source = new HtmlWebViewSource {
-						Html = htmlSource0
+						Html = htmlSource
 					};
 				}
 			}

@@ -15,7 +15,7 @@ namespace Myapp
 		/// Full result of the last fetch; the search filter always runs against this, so clearing
 		/// the text restores every entry.
 		/// </summary>
-		IEnumerable<Gadget> dummy;
+		IEnumerable<Gadget> gadgets;
 
 		public ListGadget2 ()
 		{
@@ -113,9 +113,9 @@ namespace Myapp
 		{
 
 			try{
-				// Case-insensitive substring match; before the fetch completes dummy is null and
+				// Case-insensitive substring match; before the fetch completes gadgets is null and
 				// the exception is swallowed, leaving the list unchanged.
-				this.List1.ItemsSource = dummy.Where(t => t.gadget.ToLower().Contains(Search1.Text.ToLower())).ToList();
+				this.List1.ItemsSource = gadgets.Where(t => t.gadget.ToLower().Contains(Search1.Text.ToLower())).ToList();
 
 			} catch (Exception ex) {
 			}
@@ -123,22 +123,22 @@ namespace Myapp
 
 		async void GetGadget (){
 
-			GadgetWebservice Gadget1 = new GadgetWebservice ();
+			GadgetWebservice service = new GadgetWebservice ();
 			Gadget GadgetItem = (Gadget)this.BindingContext;
 			Indi2.IsRunning = true;
 			Indi2.IsVisible = true;
 
 			// The query uses the itemid of the bound Gadget; a null context throws here, before
 			// the indicator is hidden.
-			var result = await Gadget1.GetGadgetJsonAsync ("gadgetq2.php?link=" + GadgetItem.itemid);
+			var result = await service.GetGadgetJsonAsync ("gadgetq2.php?link=" + GadgetItem.itemid);
 
 
 			Device.BeginInvokeOnMainThread (() => {
 
 
 				try{
-					dummy = result;
-					List1.ItemsSource = dummy;
+					gadgets = result;
+					List1.ItemsSource = gadgets;
 
 					// Count runs after the list is bound, so an empty result still clears the list
 					// and then alerts.

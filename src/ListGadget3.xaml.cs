@@ -12,7 +12,7 @@ namespace Myapp
 		/// Last list loaded from the service, kept so searches can filter it. It stays null until
 		/// the first load finishes.
 		/// </summary>
-		IEnumerable<Gadget> dummy;
+		IEnumerable<Gadget> gadgets;
 
         public ListGadget3()
         {
@@ -109,9 +109,9 @@ namespace Myapp
         {
             try
             {
-                // The match ignores case. If dummy or the search text is null, the exception is
+                // The match ignores case. If gadgets or the search text is null, the exception is
                 // swallowed and the current list stays.
-                List1.ItemsSource = dummy.Where(t => t.gadget.ToLower().Contains(Search1.Text.ToLower())).ToList();
+                List1.ItemsSource = gadgets.Where(t => t.gadget.ToLower().Contains(Search1.Text.ToLower())).ToList();
             }
             catch (Exception)
             {
@@ -122,23 +122,23 @@ namespace Myapp
         {
             var service = new GadgetWebservice();
 
-            var content = (Gadget)BindingContext;
+            var gadget = (Gadget)BindingContext;
 
             Indi2.IsRunning = true;
             Indi2.IsVisible = true;
             // BindingContext must be a Gadget, and its itemid selects the rows.
-            var e = await service.GetGadgetJsonAsync("gadgetq2.php?link=" + content.itemid);
+            var result = await service.GetGadgetJsonAsync("gadgetq2.php?link=" + gadget.itemid);
 
             // List and indicator updates are posted to the UI thread.
             Xamarin.Forms.Device.BeginInvokeOnMainThread(() =>
             {
                 try
                 {
-                    dummy = e;
+                    gadgets = result;
 
-                    List1.ItemsSource = dummy;
+                    List1.ItemsSource = gadgets;
                     // An empty result only raises an alert. The alert task is not awaited.
-                    if (e.Count() < 1) {
+                    if (result.Count() < 1) {
                         DisplayAlert("Data Kosong", "Data tidak ditemukan silahkan mencoba yg lain", "OK");
                     }
                 }

@@ -12,7 +12,7 @@ namespace Myapp
 {
     public partial class ListGadget5 : ContentPage
     {
-        IEnumerable<Gadget> dummy;
+        IEnumerable<Gadget> gadgets;
 
         /// <summary>
         /// City list page: loads entries with desc=City and filters them locally as the search text
@@ -51,7 +51,7 @@ namespace Myapp
                 Settings.ShowAds++;
             }
 
-            // Fire-and-forget: the constructor returns before the data arrives, and dummy stays
+            // Fire-and-forget: the constructor returns before the data arrives, and gadgets stays
             // null until the load finishes.
             GetGadget();
 
@@ -81,17 +81,17 @@ namespace Myapp
             // Cleared so that navigating forward to the detail page does not call ShowMe on the ad
             // service.
             Settings.ShowMe = false;
-            Gadget myinf = (Gadget)e.SelectedItem;
+            Gadget gadget = (Gadget)e.SelectedItem;
             // Entries with a positive pricenew open ListGadget3; zero or negative ones open
             // ListStore.
-            if (myinf.pricenew > 0)
+            if (gadget.pricenew > 0)
             {
-                var view = new ListGadget3 { BindingContext = myinf };
+                var view = new ListGadget3 { BindingContext = gadget };
                 Navigation.PushAsync(view);
             }
             else
             {
-                var view = new ListStore { BindingContext = myinf };
+                var view = new ListStore { BindingContext = gadget };
                 Navigation.PushAsync(view);
             }
             // Cleared so that the same row opens its page again after coming back.
@@ -108,9 +108,9 @@ namespace Myapp
             try
             {
                 // Case-insensitive substring match on the gadget name. The catch absorbs the null
-                // dummy before loading completes and null names or text, so in those cases the
+                // gadgets before loading completes and null names or text, so in those cases the
                 // list is left unchanged.
-                List1.ItemsSource = dummy.Where(t => (t.gadget.ToLower()).Contains(Search1.Text.ToLower())).ToList();
+                List1.ItemsSource = gadgets.Where(t => (t.gadget.ToLower()).Contains(Search1.Text.ToLower())).ToList();
             }
             catch (Exception ex)
             {
@@ -134,8 +134,8 @@ namespace Myapp
             {
                 try
                 {
-                    dummy = result;
-                    List1.ItemsSource = dummy;
+                    gadgets = result;
+                    List1.ItemsSource = gadgets;
 
                     // An empty result, including the empty array returned on a parse failure,
                     // shows a "no data" alert.

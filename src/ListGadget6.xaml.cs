@@ -12,7 +12,7 @@ namespace Myapp
 {
     public partial class ListGadget6 : ContentPage
     {
-        IEnumerable<Gadget> dummy;
+        IEnumerable<Gadget> gadgets;
 
         /// <summary>
         /// Tourist-spot list page: same as the city page but loads desc=Shadow and always opens
@@ -93,9 +93,9 @@ namespace Myapp
         {
             try
             {
-                // Filters the cached list without a refetch. Exceptions, such as a null dummy
+                // Filters the cached list without a refetch. Exceptions, such as gadgets still null
                 // before loading finishes, are swallowed and leave the list unchanged.
-                List1.ItemsSource = dummy.Where(t => (t.gadget.ToLower()).Contains(Search1.Text.ToLower())).ToList();
+                List1.ItemsSource = gadgets.Where(t => (t.gadget.ToLower()).Contains(Search1.Text.ToLower())).ToList();
             }
             catch (Exception ex)
             {
@@ -113,14 +113,14 @@ namespace Myapp
 
 
 
-            // Binding and indicator updates happen on the main thread. The cached dummy is also
+            // Binding and indicator updates happen on the main thread. The cached gadgets are also
             // what later filtering works from.
             Device.BeginInvokeOnMainThread(() =>
             {
                 try
                 {
-                    dummy = result;
-                    List1.ItemsSource = dummy;
+                    gadgets = result;
+                    List1.ItemsSource = gadgets;
 
                     // Count() below 1 means an empty or failed fetch, and the user is alerted.
                     if (result.Count() < 1)

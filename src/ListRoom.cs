@@ -19,7 +19,7 @@ namespace Myapp
         HtmlView storeHtml, descHtml;
         List<Store> myStore;
         string mTitle, mButton, mBookmark;
-        IEnumerable<Room> dummy;
+        IEnumerable<Room> rooms;
 
         /// <summary>
         /// Builds the header label and the list, and may show an interstitial. The room fetch
@@ -174,7 +174,7 @@ namespace Myapp
             Indi2.IsRunning = true;
             Indi2.IsVisible = true;
 
-             var todos = await client.GetRoomJsonAsync("roomq1.php?link=" + link);
+             var result = await client.GetRoomJsonAsync("roomq1.php?link=" + link);
             Device.BeginInvokeOnMainThread(() =>
                 {
                     try
@@ -182,11 +182,11 @@ namespace Myapp
 
                         // ItemsSource is replaced before the count check, so an empty result also
                         // clears earlier rows.
-                        dummy = todos;
-                        List1.ItemsSource = dummy;
+                        rooms = result;
+                        List1.ItemsSource = rooms;
 
 
-                        if (todos.Count() < 1)
+                        if (result.Count() < 1)
                         {
                             // The alert task is not awaited, so the spinner is hidden while the
                             // alert is still open.
@@ -230,7 +230,7 @@ namespace Myapp
         HtmlView storeHtml, descHtml;
         List<Store> myStore;
         string mTitle, mButton, mBookmark;
-        IEnumerable<Photo> dummy;
+        IEnumerable<Photo> photos;
 
         /// <summary>
         /// Same header and ad counting as ListRoom, so opening either page advances the shared
@@ -336,17 +336,17 @@ namespace Myapp
             Indi2.IsRunning = true;
             Indi2.IsVisible = true;
 
-            var todos = await client.GetPhotoJsonAsync("photoq1.php?link=" + link);
+            var result = await client.GetPhotoJsonAsync("photoq1.php?link=" + link);
             Device.BeginInvokeOnMainThread(() =>
                 {
                     try
                     {
 
-                        dummy = todos;
-                        grdView.BuildTiles(dummy);
+                        photos = result;
+                        grdView.BuildTiles(photos);
 
 
-                        if (todos.Count() < 1)
+                        if (result.Count() < 1)
                         {
                             DisplayAlert("Data Kosong", "Data tidak ditemukan silahkan mencoba yg lain", "OK");
 

@@ -63,9 +63,9 @@ namespace Myapp
                         if (e.SelectedItem == null)
                                 return;
                         Settings.ShowMe = false;
-                        var newRouteDetailPage = new DetailStore();
-                        newRouteDetailPage.BindingContext = e.SelectedItem;
-                        Navigation.PushAsync(newRouteDetailPage);
+                        var newPage = new DetailStore();
+                        newPage.BindingContext = e.SelectedItem;
+                        Navigation.PushAsync(newPage);
                         // Cleared so that the same row opens its page again after coming back.
                         List1.SelectedItem = null;
                 }

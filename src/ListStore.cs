@@ -9,7 +9,7 @@ namespace Myapp
 {
         public class ListStore : ContentPage
         {
-                IEnumerable<Store> dummy;
+                IEnumerable<Store> stores;
                 [System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Forms.Build.Tasks.XamlG", "0.0.0.0")]
                 private ActivityIndicator Indi2;
                 [System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Forms.Build.Tasks.XamlG", "0.0.0.0")]
@@ -27,8 +27,8 @@ namespace Myapp
 
                         InitializeComponent();
                         Title = "Hotel";
-                        var xaml = new DataTemplate(typeof(StoreCell));
-                        List1.ItemTemplate = xaml;
+                        var cellTemplate = new DataTemplate(typeof(StoreCell));
+                        List1.ItemTemplate = cellTemplate;
                         List1.HasUnevenRows = true; 
                         if (Device.OS == TargetPlatform.Android)
                         {
@@ -68,8 +68,8 @@ namespace Myapp
                 protected override void OnBindingContextChanged()
                 {
                         base.OnBindingContextChanged();
-                        var caption = (Gadget)BindingContext;
-                        GetStore(caption.itemid.ToString());
+                        var gadget = (Gadget)BindingContext;
+                        GetStore(gadget.itemid.ToString());
                 }
 
                 protected override void OnAppearing()
@@ -98,9 +98,9 @@ namespace Myapp
                         if (e.SelectedItem == null)
                                 return;
                         Settings.ShowMe = false;
-                        var newRouteDetailPage = new DetailStore();
-                        newRouteDetailPage.BindingContext = e.SelectedItem;
-                        Navigation.PushAsync(newRouteDetailPage);
+                        var newPage = new DetailStore();
+                        newPage.BindingContext = e.SelectedItem;
+                        Navigation.PushAsync(newPage);
                         // Cleared so that the same row opens its page again after coming back.
                         List1.SelectedItem = null;
                 }
@@ -114,7 +114,7 @@ namespace Myapp
                         try
                         {
 
-                                List1.ItemsSource = dummy.Where(t => t.store.ToLower().Contains((Search1.Text).ToLower())).ToList();
+                                List1.ItemsSource = stores.Where(t => t.store.ToLower().Contains((Search1.Text).ToLower())).ToList();
                         }
                         catch (Exception)
                         {
@@ -132,8 +132,8 @@ namespace Myapp
                         {
                                 try
                                 {
-                                        dummy = all;
-                                        List1.ItemsSource = dummy;
+                                        stores = all;
+                                        List1.ItemsSource = stores;
 
                                         if (all.Count()<1)
                                         {

@@ -87,8 +87,8 @@ namespace Myapp
             // navigation.
             Settings.ShowMe = false;
             // strEntry.Text can be null if nothing was typed; it is passed to Store as is.
-            Store myinf = new Store(strEntry.Text);
-            var view = new ListSearch { BindingContext = myinf };
+            Store search = new Store(strEntry.Text);
+            var view = new ListSearch { BindingContext = search };
             Navigation.PushAsync(view);
         }
     }

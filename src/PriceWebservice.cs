@@ -37,8 +37,8 @@ namespace Myapp
                                 var setting = new JsonSerializerSettings();
                                 setting.NullValueHandling = NullValueHandling.Ignore;
 
-                                var deserializedKego = JsonConvert.DeserializeObject<StoreObject>(content, setting);
-                                return deserializedKego.value.items;
+                                var result = JsonConvert.DeserializeObject<StoreObject>(content, setting);
+                                return result.value.items;
 
                         }
                         catch (NullReferenceException)
